@@ -145,9 +145,8 @@ public class ChallengesHandler : MonoBehaviour
         }
 
         challengeSlide = tr;
-        // Index is taken from the button's place among its siblings, so button order in the
-        // hierarchy must match the order of _challanges.
-        currentChallenge = tr.GetSiblingIndex();
+        // Same index as StartChallenge: one leading non-button child and nine buttons per page.
+        currentChallenge = tr.GetSiblingIndex() - 1 + tr.parent.GetSiblingIndex() * 9;
         
         
         if (_challanges[currentChallenge].taregetScore > 0)
@@ -418,9 +417,9 @@ public class ChallangeData
 
     [Header("total Collectable")]
     public int totalTargetsCollection;
-    public Collectables _collect1;
-    public Collectables _collect2;
-    public Collectables _collect3;
+    public CollectableEnum _collect1;
+    public CollectableEnum _collect2;
+    public CollectableEnum _collect3;
 
     [Space]
     [Header("Theme")]

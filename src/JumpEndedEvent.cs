@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class JumpEndedEvent : StateMachineBehaviour
 {
-    void OnStateExit()
+    public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         BikeControl.Instance.SetToOriginalSpeed();
     }

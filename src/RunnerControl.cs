@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using AssemblyCSharp;
 
 /// <summary>
 /// Drives the rider's animator flags and the helicopter, car and cart power-ups.
@@ -59,8 +58,12 @@ public class RunnerControl : MonoBehaviour
         _bike._playerAnimator.SetBool("Idle", false);
     }
 
+    /// <summary>
+    /// The rider's animations play at the bike's pace: normal speed at the run's starting speed.
+    /// </summary>
     void SetAnimationSpeed()
     {
+        _bike._playerAnimator.speed = _bike._speed / _bike._orgSpeed;
     }
 
     public void SetToSwimAnim()

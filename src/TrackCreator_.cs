@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

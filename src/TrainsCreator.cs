@@ -199,9 +199,24 @@ public class TrainsCreator : MonoBehaviour
 
 	}
 
+	/// <summary>
+	/// Fuel comes every getCollectableFrequency ticks; power-ups, where the scene wants them, every
+	/// getPowerupFrequency ticks: the challenge booster in challenge mode, else one of the booster,
+	/// the fly booster and the theme's ride.
+	/// </summary>
 	void CreatePowerupsAndCollectables()
     {
-
+		if (trainsCreated % getCollectableFrequency() == 0)
+			AddFuel();
+		if (!needPowerups || trainsCreated % getPowerupFrequency() != 0)
+			return;
+		if (GameManager._mode == GameMode.challenge)
+			AddChBooster();
+		else
+		{
+			GameObject[] powerups = { _booster, _flyBooster, GetBooster() };
+			AddBooster(powerups[Random.Range(0, powerups.Length)]);
+		}
 	}
 
 	int getCollectableFrequency ()
