@@ -142,7 +142,7 @@ public static class MainRunScene
             .Set("failtimer", failTimer)
             .Set("timerTxt", timerText)
             .Set("continueBtn", continueButton)
-            .Set("_retryText", retry.GetComponentInChildren<Text>())
+            .Set("_retryText", retry.GetComponentInChildren<Text>(true))
             .Set("failTxt", failText)
             .Set("coinTxt", coinText)
             .Set("coinPos", coinPos)

@@ -37,9 +37,10 @@ public static class MenuScene
         GameObject[] pages = new GameObject[7];
         for (int i = 0; i < pages.Length; i++)
         {
-            // All pages start active, so ChallengesHandler's Awake finds the list's buttons;
-            // UIHandler's first ShowPage hides all but one.
+            // The challenge list starts active, so ChallengesHandler's Awake finds its buttons;
+            // UIHandler's first ShowPage hides it.
             pages[i] = Ui("Page" + i, canvas.transform);
+            pages[i].SetActive(i == 2);
         }
 
         // Page 0: the main menu.

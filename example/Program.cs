@@ -33,6 +33,8 @@ public static class Program
         Host.RegisterScene("Menu", 0, MenuScene.Build);
         Host.RegisterScene("Main_Run", 1, MainRunScene.Build);
         Host.LoadFirst(0);
+        // The first frames open the start page before the player can press anything.
+        Wait(0.1f);
     }
 
     public static void Run(string line, TextWriter output)
