@@ -166,14 +166,9 @@ public class UIHandler : MonoBehaviour
             upgradeSet.SetActive(false);
         }
 
-        // Returning to page 0 resets the continue count, so each new run gets three continues
-        // again.
-        if (index == 0)
-        {
-            totalContinues = 0;
-
-        }
-        else if (index == 4)
+        // The continue count is not reset here: Continue itself returns to page 0, and each new
+        // run loads a fresh UIHandler whose count starts at 0.
+        if (index == 4)
         {
 
             if (upgradeSet)

@@ -491,8 +491,13 @@ namespace UnityEngine
                 if (Get(v, bestAxis) * bestSign < 0f)
                 {
                     v = With(v, bestAxis, 0f);
-                    body.velocity = v;
                 }
+                if (bestAxis == 1 && bestSign > 0f)
+                {
+                    // Resting on a surface: friction slows a sliding body.
+                    v = new Vector3(v.x * 0.9f, v.y, v.z * 0.9f);
+                }
+                body.velocity = v;
             }
         }
 
