@@ -178,8 +178,8 @@ public class ChallengesHandler : MonoBehaviour
         Debug.Log("currentChallenge "+currentChallenge + " unlockedChallenges " + unlockedChallenges);
 
 
-        // An index equal to unlockedChallenges still passes this check.
-        if (currentChallenge > unlockedChallenges)
+        // unlockedChallenges is a count, so the index equal to it is the first locked one.
+        if (currentChallenge >= unlockedChallenges)
             return;
         
         SceneManager.LoadScene("Main_Run");
@@ -363,6 +363,8 @@ public class ChallengesHandler : MonoBehaviour
             SoundManager.obj.StopBgM();
             SoundManager.obj.PlaySource3Clip(5, 0f, " no char sound");
             
+            // Each completion adds a fixed 70 coins, before ShowScores saves the run's coins.
+            GameManager.coinsCollected += 70;
             UIHandler.Instance.ShowPage(2, 4f);
             UIHandler.Instance.ShowScores();
             if (completeEffect)
@@ -370,8 +372,6 @@ public class ChallengesHandler : MonoBehaviour
                 completeEffect.SetActive(true);
             }
             GameManager.isPause = true;
-            // Each completion adds a fixed 70 coins.
-            GameManager.coinsCollected += 70;
             // Stops every repeating check so the reward below cannot be granted again on the next
             // tick.
             CancelInvoke("ValidateScore");

@@ -50,12 +50,17 @@ public static class Play
             Click("Challenges");
             Click("Challenge" + (challenge + 1));
         }
+        else if (mode == GameMode.multiplay)
+        {
+            PlayerPrefs.SetString(GameEnums.ProfileName, "Rider");
+            Click("Multiplayer");
+        }
         else
         {
-            Click(mode == GameMode.multiplay ? "Multiplayer" : "Endless");
+            Click("Endless");
         }
         Click("Go");
-        Wait(mode == GameMode.multiplay ? 8f : 4f);
+        Wait(mode == GameMode.multiplay ? 10f : 4f);
     }
 
     public static void Wait(float seconds)
