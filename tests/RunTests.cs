@@ -373,4 +373,39 @@ public class RunTests
         DriveSections(14);
         Assert.Equal(cap, Play.Bike._speed);
     }
+
+    /// <summary>
+    /// TrainsCreator.CreatePowerupsAndCollectables on the spawn tick that is a multiple of both
+    /// frequencies: fuel, and a power-up (the challenge booster in challenge mode).
+    /// </summary>
+    [Theory]
+    [InlineData(false, "Booster(Clone) FlyBooster(Clone) CartBooster(Clone)")]
+    [InlineData(true, "ChallengeBooster(Clone)")]
+    public void FuelAndPowerUpsAppearOnTheTrack(bool challenge, string powerUps)
+    {
+        if (challenge)
+        {
+            RunChallenge(0, seed: 2);
+        }
+        else
+        {
+            Play.Run(GameMode.endless, seed: 2);
+        }
+        typeof(TrainsCreator).GetField("trainsCreated", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TrainsCreator.Instance, 19);
+        Play.Wait(2f);
+        Assert.True(Play.Find<Collider>("Fuel(Clone)"), "no fuel on the track");
+        Assert.True(Array.Exists(powerUps.Split(' '), name => Play.Find<Collider>(name)), "none of " + powerUps + " on the track");
+        Assert.Empty(Host.Exceptions);
+    }
+
+    /// <summary>RunnerControl.SetAnimationSpeed: the rider's animations play at the bike's pace.</summary>
+    [Fact]
+    public void RiderAnimationFollowsBikeSpeed()
+    {
+        Play.Run(GameMode.endless);
+        DriveSections(2);
+        Play.Do("swipe up");
+        Assert.Equal(Play.Bike._speed / Play.Bike._orgSpeed, Play.Bike._playerAnimator.speed, 3);
+        Assert.True(Play.Bike._playerAnimator.speed > 1.1f);
+    }
 }
