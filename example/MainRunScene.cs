@@ -86,6 +86,8 @@ public static class MainRunScene
         {
             gifts[i] = Click("Gift" + (i + 1), hud, null).gameObject;
             challengeGifts[i] = Click("ChallengeGift" + (i + 1), hud, null).gameObject;
+            gifts[i].SetActive(false);
+            challengeGifts[i].SetActive(false);
         }
 
         Text failText = Label("FailText", pages[1].transform);
