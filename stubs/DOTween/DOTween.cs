@@ -41,28 +41,6 @@ namespace DG.Tweening
         {
         }
 
-        public bool IsActive()
-        {
-            return !killed;
-        }
-
-        public void Kill(bool complete = false)
-        {
-            if (killed)
-            {
-                return;
-            }
-            if (complete && target != null)
-            {
-                setter(endValue);
-            }
-            DOTween.Remove(this);
-            if (complete)
-            {
-                onComplete?.Invoke();
-            }
-        }
-
         internal Vector3 Evaluate(float t)
         {
             float e = Easing.Evaluate(ease, t);
@@ -212,11 +190,6 @@ namespace DG.Tweening
         {
             Host.TweenStep += Update;
             Host.ResetTweens += KillAll;
-        }
-
-        public static int TotalPlayingTweens()
-        {
-            return _tweens.Count;
         }
 
         public static void KillAll()

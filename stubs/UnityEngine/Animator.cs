@@ -47,12 +47,6 @@ namespace UnityEngine
             get { return _length; }
         }
 
-        /// <summary>Time in the state as a fraction of its length (1 at its end).</summary>
-        public float normalizedTime
-        {
-            get { return _length > 0f ? _time / _length : 0f; }
-        }
-
         public bool IsName(string name)
         {
             return name != null && (name == _name || name == "Base Layer." + _name);
@@ -152,11 +146,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             _floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return _floats.TryGetValue(name, out float value) ? value : 0f;
         }
 
         /// <summary>

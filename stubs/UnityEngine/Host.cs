@@ -54,11 +54,6 @@ namespace UnityEngine
             get { return _time; }
         }
 
-        internal static int FrameCount
-        {
-            get { return _frame; }
-        }
-
         internal static Scene ActiveScene
         {
             get { return _activeScene == null ? new Scene(string.Empty, -1) : new Scene(_activeScene.name, _activeScene.buildIndex); }
@@ -118,10 +113,6 @@ namespace UnityEngine
             Input.mousePosition = position;
             Input._down = down;
             Input._up = up;
-            if (down)
-            {
-                Input._held = true;
-            }
         }
 
         /// <summary>Runs one frame of the given length, in Unity's order.</summary>
@@ -211,10 +202,6 @@ namespace UnityEngine
             }
 
             Input._down = false;
-            if (Input._up)
-            {
-                Input._held = false;
-            }
             Input._up = false;
 
             if (_pendingScene != null)
@@ -702,11 +689,6 @@ namespace UnityEngine
         public static float deltaTime = 1f / 60f;
         public static float time;
         public static float fixedDeltaTime = 0.02f;
-
-        public static int frameCount
-        {
-            get { return Host.FrameCount; }
-        }
     }
 
     public static class Random
@@ -738,13 +720,13 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static bool _down, _up, _held;
+        internal static bool _down, _up;
 
         public static Vector3 mousePosition;
 
         internal static void Clear()
         {
-            _down = _up = _held = false;
+            _down = _up = false;
             mousePosition = Vector3.zero;
         }
 
@@ -756,11 +738,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button)
         {
             return button == 0 && _up;
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && _held;
         }
     }
 
@@ -781,11 +758,6 @@ namespace UnityEngine
         public static bool quiet;
 
         public static void Log(object message)
-        {
-            Write(message);
-        }
-
-        public static void LogWarning(object message)
         {
             Write(message);
         }

@@ -260,14 +260,6 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z;
         }
 
-        public static Vector3 Cross(Vector3 a, Vector3 b)
-        {
-            return new Vector3(
-                a.y * b.z - a.z * b.y,
-                a.z * b.x - a.x * b.z,
-                a.x * b.y - a.y * b.x);
-        }
-
         public static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -557,19 +549,6 @@ namespace UnityEngine
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            double ax = axis.x, ay = axis.y, az = axis.z;
-            double len = Math.Sqrt(ax * ax + ay * ay + az * az);
-            if (len < 1e-12)
-            {
-                return identity;
-            }
-            double half = angle * Math.PI / 360.0;
-            double s = Math.Sin(half) / len;
-            return new Quaternion((float)(ax * s), (float)(ay * s), (float)(az * s), (float)Math.Cos(half));
-        }
-
         public static Quaternion LookRotation(Vector3 forward)
         {
             return LookRotation(forward, Vector3.up);
@@ -724,7 +703,6 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
@@ -857,15 +835,6 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a == b)
-            {
-                return 0f;
-            }
-            return Clamp01((value - a) / (b - a));
-        }
-
         public static float Round(float f)
         {
             return (float)Math.Round(f);
@@ -879,21 +848,6 @@ namespace UnityEngine
         public static float Floor(float f)
         {
             return (float)Math.Floor(f);
-        }
-
-        public static int FloorToInt(float f)
-        {
-            return (int)Math.Floor(f);
-        }
-
-        public static float Ceil(float f)
-        {
-            return (float)Math.Ceiling(f);
-        }
-
-        public static int CeilToInt(float f)
-        {
-            return (int)Math.Ceiling(f);
         }
 
         public static float Sqrt(float f)

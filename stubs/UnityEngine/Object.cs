@@ -485,11 +485,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines()
-        {
-            _coroutines.Clear();
-        }
-
         public void Invoke(string methodName, float time)
         {
             _invokes.Add(new Host.PendingInvoke(methodName, Time.time + time, -1f));
@@ -509,19 +504,9 @@ namespace UnityEngine
         {
             _invokes.RemoveAll(i => i.method == methodName);
         }
-
-        public bool IsInvoking(string methodName)
-        {
-            return _invokes.Exists(i => i.method == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Vector3 _localPosition = Vector3.zero;
         Quaternion _localRotation = Quaternion.identity;
@@ -546,28 +531,9 @@ namespace UnityEngine
             get { return ReferenceEquals(_parent, null) ? this : _parent.root; }
         }
 
-        public int childCount
-        {
-            get { return _children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return _children[index];
-        }
-
         public int GetSiblingIndex()
         {
             return ReferenceEquals(_parent, null) ? 0 : _parent._children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (!ReferenceEquals(_parent, null))
-            {
-                _parent._children.Remove(this);
-                _parent._children.Insert(Math.Min(index, _parent._children.Count), this);
-            }
         }
 
         public Transform Find(string childName)
@@ -580,11 +546,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _children.ToArray().GetEnumerator();
         }
 
         public void SetParent(Transform newParent)

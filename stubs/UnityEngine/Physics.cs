@@ -268,11 +268,6 @@ namespace UnityEngine
             _ignore[layer2, layer1] = ignore;
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-        {
-            return Ignored(layer1, layer2);
-        }
-
         static bool ValidLayer(int layer)
         {
             return layer >= 0 && layer < 32;

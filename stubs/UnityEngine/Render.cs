@@ -190,7 +190,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public float volume = 1f;
         public bool isPlaying;
         public float delay;
 

@@ -35,11 +35,6 @@ namespace UnityEngine.UI
                 _listeners.Add(call);
             }
 
-            public void RemoveAllListeners()
-            {
-                _listeners.Clear();
-            }
-
             public void Invoke()
             {
                 foreach (Action call in _listeners.ToArray())
