@@ -408,4 +408,20 @@ public class RunTests
         Assert.Equal(Play.Bike._speed / Play.Bike._orgSpeed, Play.Bike._playerAnimator.speed, 3);
         Assert.True(Play.Bike._playerAnimator.speed > 1.1f);
     }
+
+    /// <summary>BikeControl: a jump carries the bike over a barrier; a slide (the Slide state) passes a slide barrier.</summary>
+    [Theory]
+    [InlineData("_stoppages", "swipe up")]
+    [InlineData("_slideStops", "swipe down")]
+    public void JumpClearsBarrierAndSlidePassesGate(string obstacles, string swipe)
+    {
+        Play.Run(GameMode.endless);
+        GameObject[] prefabs = Field<GameObject[]>(typeof(TrainsCreator), TrainsCreator.Instance, obstacles);
+        GameObject obstacle = Ahead(prefabs[0], -4, 0.8f, Play.Bike._speed * 0.35f);
+        Play.Do(swipe);
+        Play.Wait(1.5f);
+        Assert.False(GameManager.isPause, "the bike crashed");
+        Assert.True(Play.Bike.transform.position.z > obstacle.transform.position.z + 10);
+        Assert.True(Mathf.Abs(Play.Bike.transform.position.y) < 0.01f, "the bike is not back on the track");
+    }
 }
