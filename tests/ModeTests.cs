@@ -142,7 +142,7 @@ public class ModeTests
         Play.Wait(1.1f);
         Assert.True(GameManager.Instance.LevelFinished);
         Assert.True(GameManager.isPause);
-        Assert.Equal("Victory", Play.Bike._playerAnimator.lastTrigger);
+        Assert.True(Play.Bike._playerAnimator.GetCurrentAnimatorStateInfo(0).IsName("Victory"));
         Assert.Equal(180f, Play.Bike.transform.eulerAngles.y, 1);
         Assert.Equal(coins + 70, GameManager.coinsCollected);
         Assert.Equal(2, ChallengesHandler.unlockedChallenges);

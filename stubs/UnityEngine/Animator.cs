@@ -16,13 +16,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Script attached to a controller state; told when the state is entered and left.</summary>
+    /// <summary>Script attached to a controller state; told when the state is left.</summary>
     public class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
@@ -32,13 +28,11 @@ namespace UnityEngine
     {
         readonly string _name;
         readonly float _length;
-        readonly float _time;
 
-        internal AnimatorStateInfo(string name, float length, float time)
+        internal AnimatorStateInfo(string name, float length)
         {
             _name = name;
             _length = length;
-            _time = time;
         }
 
         /// <summary>The state's length in seconds (0 for the default state).</summary>
@@ -105,13 +99,9 @@ namespace UnityEngine
         RuntimeAnimatorController _controller;
         RuntimeAnimatorController.State _state;
         double _stateTime;
-        int _version;
 
         /// <summary>How fast state time runs.</summary>
         public float speed = 1f;
-
-        /// <summary>The trigger most recently set, whether or not a state took it.</summary>
-        public string lastTrigger;
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -154,7 +144,6 @@ namespace UnityEngine
         /// </summary>
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
             if (_controller == null || !isActiveAndEnabled)
             {
                 return;
@@ -170,9 +159,9 @@ namespace UnityEngine
         {
             if (_state == null)
             {
-                return new AnimatorStateInfo(_controller != null ? _controller.defaultState : "Default", 0f, (float)_stateTime);
+                return new AnimatorStateInfo(_controller != null ? _controller.defaultState : "Default", 0f);
             }
-            return new AnimatorStateInfo(_state.name, _state.length, (float)_stateTime);
+            return new AnimatorStateInfo(_state.name, _state.length);
         }
 
         void Enter(RuntimeAnimatorController.State next)
@@ -181,16 +170,6 @@ namespace UnityEngine
             AnimatorStateInfo previousInfo = GetCurrentAnimatorStateInfo(0);
             _state = next;
             _stateTime = 0f;
-            int version = ++_version;
-            AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
-            foreach (StateMachineBehaviour behaviour in next.behaviours)
-            {
-                if (version != _version)
-                {
-                    break;
-                }
-                behaviour.OnStateEnter(this, info, 0);
-            }
             // A state left before its end still tells its behaviours it was left.
             if (previous != null)
             {
@@ -205,7 +184,6 @@ namespace UnityEngine
         {
             _state = null;
             _stateTime = 0f;
-            _version++;
         }
 
         internal override void EngineTick(float deltaTime)
@@ -218,7 +196,7 @@ namespace UnityEngine
             // The state has ended: rest in the default state first, so anything the callbacks below
             // start (a trigger, disabling the animator) stands.
             RuntimeAnimatorController.State ended = _state;
-            AnimatorStateInfo info = new AnimatorStateInfo(ended.name, ended.length, ended.length);
+            AnimatorStateInfo info = new AnimatorStateInfo(ended.name, ended.length);
             GoDefault();
             foreach (StateMachineBehaviour behaviour in ended.behaviours)
             {
@@ -263,19 +241,10 @@ namespace UnityEngine
         /// <summary>The clip most recently played.</summary>
         public string lastPlayed;
 
-        /// <summary>Every clip played, in order.</summary>
-        public List<string> played = new List<string>();
-
         public bool Play(string clip)
         {
             lastPlayed = clip;
-            played.Add(clip);
             return true;
-        }
-
-        internal override void OnCloned()
-        {
-            played = new List<string>(played);
         }
     }
 }
