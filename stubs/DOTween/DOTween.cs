@@ -10,15 +10,7 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
-        Linear,
-        InQuad,
         OutQuad,
-        InOutQuad,
-        InBack,
-        OutBack,
-        InBounce,
-        OutBounce,
         InOutBounce
     }
 
@@ -273,33 +265,11 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear:
-                    return t;
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                case Ease.InBack:
-                    return 1f - OutBack(1f - t);
-                case Ease.OutBack:
-                    return OutBack(t);
-                case Ease.InBounce:
-                    return 1f - OutBounce(1f - t);
-                case Ease.OutBounce:
-                    return OutBounce(t);
                 case Ease.InOutBounce:
                     return t < 0.5f ? (1f - OutBounce(1f - 2f * t)) * 0.5f : 0.5f + OutBounce(2f * t - 1f) * 0.5f;
                 default:
                     return 1f - (1f - t) * (1f - t);
             }
-        }
-
-        /// <summary>Overshoots the end by about a tenth, then settles on it.</summary>
-        static float OutBack(float t)
-        {
-            const float s = 1.70158f;
-            float u = t - 1f;
-            return 1f + u * u * ((s + 1f) * u + s);
         }
 
         /// <summary>Reaches the end at t = 0.2, 0.6 and 1, falling back less each time.</summary>
