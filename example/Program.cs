@@ -82,7 +82,7 @@ public static class Program
         }
     }
 
-    /// <summary>Clicks the active, interactable Button named so.</summary>
+    /// <summary>Clicks the active, interactable Button named so, in a frame of its own.</summary>
     public static bool Click(string name)
     {
         Button button = Find<Button>(name);
@@ -91,6 +91,7 @@ public static class Program
             return false;
         }
         button.onClick.Invoke();
+        Host.Frame(FrameTime);
         return true;
     }
 
