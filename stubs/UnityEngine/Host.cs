@@ -136,13 +136,7 @@ namespace UnityEngine
             {
                 _fixedTime += Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
-                foreach (MonoBehaviour mb in Behaviours())
-                {
-                    if (mb._started && Running(mb))
-                    {
-                        CallMethod(mb, "FixedUpdate", null);
-                    }
-                }
+                Each("FixedUpdate");
                 Guard(() => Physics.Step(Time.fixedDeltaTime));
             }
             Time.deltaTime = deltaTime;
@@ -291,6 +285,18 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Awake and OnEnable, in the order made, for new scripts on active objects.</summary>
+        static void WakeAll(List<Component> made)
+        {
+            foreach (Component c in made)
+            {
+                if (c is MonoBehaviour mb && !mb._awoken && !mb._destroyed && mb.gameObject.activeInHierarchy)
+                {
+                    Wake(mb);
+                }
+            }
+        }
+
         internal static void ActiveChanged(GameObject g, bool nowActive)
         {
             if (g._isAsset || _loading || g._destroyed)
@@ -433,13 +439,7 @@ namespace UnityEngine
             {
                 _loading = false;
             }
-            foreach (Component c in _components.GetRange(firstNew, _components.Count - firstNew))
-            {
-                if (c is MonoBehaviour mb && !mb._awoken && !mb._destroyed && mb.gameObject.activeInHierarchy)
-                {
-                    Wake(mb);
-                }
-            }
+            WakeAll(_components.GetRange(firstNew, _components.Count - firstNew));
         }
 
         internal static T Clone<T>(T original, Transform parent, bool setPose, Vector3 position, Quaternion rotation) where T : Object
@@ -474,13 +474,7 @@ namespace UnityEngine
             }
             if (!_loading)
             {
-                foreach (Component c in made)
-                {
-                    if (c is MonoBehaviour mb && !mb._awoken && !mb._destroyed && mb.gameObject.activeInHierarchy)
-                    {
-                        Wake(mb);
-                    }
-                }
+                WakeAll(made);
             }
             return (T)map[original];
         }

@@ -45,18 +45,7 @@ namespace UnityEngine
         /// <summary>The Rigidbody on this collider's GameObject, else on the nearest parent that has one.</summary>
         public Rigidbody attachedRigidbody
         {
-            get
-            {
-                for (Transform t = transform; !ReferenceEquals(t, null); t = t.parent)
-                {
-                    Rigidbody body = t.gameObject.GetComponent<Rigidbody>();
-                    if (body)
-                    {
-                        return body;
-                    }
-                }
-                return null;
-            }
+            get { return GetComponentInParent<Rigidbody>(); }
         }
 
         /// <summary>The collider's box in world space, aligned to the world axes.</summary>
