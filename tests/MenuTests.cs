@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -13,19 +12,9 @@ using Xunit;
 /// </summary>
 public class MenuTests
 {
-    static string Pages()
-    {
-        return Play.Show().Split('\n').First(line => line.StartsWith("pages:")).Trim();
-    }
-
     static string Scene()
     {
         return SceneManager.GetActiveScene().name;
-    }
-
-    static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
     }
 
     static float Alpha(string button)
@@ -47,7 +36,7 @@ public class MenuTests
     public void Job01_OpenMenu()
     {
         Play.Start();
-        Assert.Equal("pages: 0", Pages());
+        Assert.Equal("pages: 0", Play.Pages());
         Assert.Contains("RunActions Menu 1 0", AdManager.instance.calls);
         Transform track = Play.Find<MeshRenderer>("MenuTrack0").transform;
         float z = track.position.z;
@@ -85,7 +74,7 @@ public class MenuTests
         Play.Start(tutorialDone: true);
         Play.Click("Play");
         Assert.Equal("Menu", Scene());
-        Assert.Equal("pages: 2", Pages());
+        Assert.Equal("pages: 2", Play.Pages());
     }
 
     [Theory]
@@ -97,7 +86,7 @@ public class MenuTests
         Play.Start();
         GameManager._mode = GameMode.help;
         Play.Click(button);
-        Assert.Equal(pages, Pages());
+        Assert.Equal(pages, Play.Pages());
         Assert.Equal(mode, GameManager._mode);
     }
 
@@ -114,7 +103,7 @@ public class MenuTests
         Play.Click("Ok");
         Play.Wait(0.3f);
         Assert.Equal("Bob", PlayerPrefs.GetString(GameEnums.ProfileName));
-        Assert.Equal("pages: 4", Pages());
+        Assert.Equal("pages: 4", Play.Pages());
     }
 
     [Fact]
@@ -131,7 +120,7 @@ public class MenuTests
         Play.Click("Challenge1");
         Assert.Equal(0, ChallengesHandler.currentChallenge);
         Assert.Equal("Reach 300 meters", Play.Find<Text>("ChallengeDetail").text);
-        Assert.Equal("pages: 4", Pages());
+        Assert.Equal("pages: 4", Play.Pages());
     }
 
     [Fact]
@@ -180,7 +169,7 @@ public class MenuTests
         UIHandler.StartPageIndex = 4;
         SceneManager.LoadScene("Menu");
         Play.Wait(0.2f);
-        Assert.Equal("pages: 4", Pages());
+        Assert.Equal("pages: 4", Play.Pages());
         Play.Click("Go");
         Play.Wait(0.2f);
         Assert.Equal("Menu", Scene());
@@ -195,7 +184,7 @@ public class MenuTests
         Play.Click("Ok");
         Play.Wait(0.3f);
         Play.Click("Go");
-        Assert.Equal("pages: 5", Pages());
+        Assert.Equal("pages: 5", Play.Pages());
         Assert.Equal("Bob", Play.Find<Text>("PlayerName").text);
         Play.Wait(4.5f);
         Assert.Equal("Menu", Scene());
@@ -222,12 +211,12 @@ public class MenuTests
         Play.Wait(0.05f);
         for (int n = 1; n <= 6; n++)
         {
-            List<GameObject> list = Field<List<GameObject>>(pools, "poolList" + n);
+            List<GameObject> list = Play.Field<List<GameObject>>(pools, "poolList" + n);
             Assert.Equal(2, list.Count);
             Assert.All(list, g => Assert.False(g.activeSelf));
             Assert.All(list, g => Assert.Equal("Pooled" + (n - 1) + "(Clone)", g.name));
         }
-        List<GameObject> pool3 = Field<List<GameObject>>(pools, "poolList3");
+        List<GameObject> pool3 = Play.Field<List<GameObject>>(pools, "poolList3");
         GameObject first = pool3[0];
         GameObject taken = pools.Spawn(new Vector3(1, 2, 3), Quaternion.identity, 3);
         Assert.Same(first, taken);
@@ -259,7 +248,7 @@ public class MenuTests
             many = new GameObject("Updates1000").AddComponent<Updates1000>();
         });
         Play.Wait(0.05f);
-        List<GameObject> gos = Field<List<GameObject>>(many, "gos");
+        List<GameObject> gos = Play.Field<List<GameObject>>(many, "gos");
         Assert.Equal(1000, gos.Count);
         Assert.All(gos, g => Assert.Equal(6f, g.transform.position.x));
         Assert.Equal(9f, mover.position.x);
@@ -284,7 +273,7 @@ public class MenuTests
         Play.Do("type NameField");
         Play.Click("Ok");
         Play.Wait(0.3f);
-        Assert.Equal("pages: 6", Pages());
+        Assert.Equal("pages: 6", Play.Pages());
         Assert.False(PlayerPrefs.HasKey(GameEnums.ProfileName));
     }
 
@@ -298,7 +287,7 @@ public class MenuTests
         Play.Click("Back");
         Play.Wait(0.3f);
         Play.Click("Multiplayer");
-        Assert.Equal("pages: 4", Pages());
+        Assert.Equal("pages: 4", Play.Pages());
     }
 
     [Fact]
@@ -309,7 +298,7 @@ public class MenuTests
         Play.Click("Challenge2");
         Play.Wait(0.2f);
         Assert.Equal("BuyItem 2 unpaid", AdManager.instance.calls.Last());
-        Assert.Equal("pages: 2", Pages());
+        Assert.Equal("pages: 2", Play.Pages());
         Assert.Equal(0, ChallengesHandler.currentChallenge);
         Assert.Equal(0.5f, Alpha("Challenge2"));
     }
@@ -327,7 +316,7 @@ public class MenuTests
         Play.Click("Challenge5");
         Assert.Equal(4, ChallengesHandler.currentChallenge);
         Assert.Equal("Reach 200 meters", Play.Find<Text>("ChallengeDetail").text);
-        Assert.Equal("pages: 4", Pages());
+        Assert.Equal("pages: 4", Play.Pages());
         Play.Click("Go");
         Assert.Equal("Main_Run", Scene());
     }

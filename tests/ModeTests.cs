@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -54,15 +53,10 @@ public class ModeTests
         Play.Wait(1.1f);
     }
 
-    /// <summary>Starts a race: a saved name lets the Multiplayer button open the bike page.</summary>
+    /// <summary>Starts a race as Play.Run does, through the matching page and the countdown.</summary>
     static void StartRace()
     {
-        Play.Start();
-        PlayerPrefs.SetString(GameEnums.ProfileName, "Bob");
-        Play.Click("Multiplayer");
-        Play.Click("Go");
-        // Matching takes 3 or 4 s plus 2 s, the countdown 3.5 s.
-        Play.Wait(10f);
+        Play.Run(GameMode.multiplay);
         Assert.False(GameManager.isPause);
     }
 
@@ -379,7 +373,7 @@ public class ModeTests
         BikeControl ai = Play.Find<BikeControl>("Bike_AI");
         // TrainsCreator's own prefab, placed as it places them (barriers at x -4 span the lanes),
         // 9 m ahead of the opponent: inside its 10 m ray.
-        GameObject prefab = ((GameObject[])typeof(TrainsCreator).GetField(prefabs, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(TrainsCreator.Instance))[0];
+        GameObject prefab = Play.Field<GameObject[]>(TrainsCreator.Instance, prefabs)[0];
         Object.Instantiate(prefab, new Vector3(x, y, ai.transform.position.z + 9), Quaternion.identity);
         Play.Wait(0.2f);
         bool reacted = reaction == "jumps" ? ai.isJumping : reaction == "slides" ? ai.isSliding : ai.transform.position.x < 4;

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -82,6 +84,18 @@ public static class Play
     public static string Show()
     {
         return Program.Show();
+    }
+
+    /// <summary>The "pages:" line of show: the active pages.</summary>
+    public static string Pages()
+    {
+        return Show().Split('\n').First(line => line.StartsWith("pages:")).Trim();
+    }
+
+    /// <summary>A field's value, private ones too, as the inspector holds it.</summary>
+    public static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
     }
 
     public static T Find<T>(string name) where T : Component

@@ -32,15 +32,10 @@ public class RunTests
         Play.Wait(4f);
     }
 
-    static T Field<T>(Type type, object target, string name)
-    {
-        return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
-    }
-
     /// <summary>One of TrainsCreator's prefabs, by field name.</summary>
     static GameObject Prefab(string field)
     {
-        return Field<GameObject>(typeof(TrainsCreator), TrainsCreator.Instance, field);
+        return Play.Field<GameObject>(TrainsCreator.Instance, field);
     }
 
     /// <summary>A clone of the prefab placed ahead of the bike, the way TrainsCreator places it.</summary>
@@ -53,19 +48,7 @@ public class RunTests
     /// <summary>A barrier across the three lanes (TrainsCreator.AddStopage: x -4, 0.8 up).</summary>
     static GameObject Barrier(float ahead)
     {
-        return Ahead(Field<GameObject[]>(typeof(TrainsCreator), TrainsCreator.Instance, "_stoppages")[0], -4, 0.8f, ahead);
-    }
-
-    static string Pages()
-    {
-        foreach (string line in Play.Show().Split('\n'))
-        {
-            if (line.StartsWith("pages:"))
-            {
-                return line.Trim();
-            }
-        }
-        return string.Empty;
+        return Ahead(Play.Field<GameObject[]>(TrainsCreator.Instance, "_stoppages")[0], -4, 0.8f, ahead);
     }
 
     /// <summary>Moves the bike just past the section it must pass, one frame a section, and lists the sets placed.</summary>
@@ -242,11 +225,11 @@ public class RunTests
         Barrier(12);
         Play.Wait(2f);
         Assert.True(GameManager.isPause);
-        Assert.Equal("pages: 3", Pages());
+        Assert.Equal("pages: 3", Play.Pages());
 
-        Vector3 crash = Field<Vector3>(typeof(BikeControl), bike, "lastCrashedPos");
+        Vector3 crash = Play.Field<Vector3>(bike, "lastCrashedPos");
         Play.Click("Continue");
-        Assert.Equal("pages: 0", Pages());
+        Assert.Equal("pages: 0", Play.Pages());
         Assert.False(GameManager.isPause);
         Assert.Equal(crash.x, bike.transform.position.x);
         Assert.InRange(bike.transform.position.z, crash.z, crash.z + 3);
@@ -257,7 +240,7 @@ public class RunTests
         Play.Wait(5.2f);
         Barrier(12);
         Play.Wait(8f);
-        Assert.Equal("pages: 1", Pages());
+        Assert.Equal("pages: 1", Play.Pages());
         int distance = GameManager.Instance.distance;
         Assert.True(distance > 0);
         Assert.True(GameManager.coinsCollected > 0);
@@ -336,12 +319,12 @@ public class RunTests
         {
             GameManager.Instance.Fail(Play.Bike);
             Play.Wait(1.1f);
-            Assert.Equal("pages: 3", Pages());
+            Assert.Equal("pages: 3", Play.Pages());
             Play.Click("Continue");
         }
         GameManager.Instance.Fail(Play.Bike);
         Play.Wait(1.1f);
-        Assert.Equal("pages: 1", Pages());
+        Assert.Equal("pages: 1", Play.Pages());
     }
 
     /// <summary>TrackCreator.Update redraws a hill set that would follow a hill set.</summary>
@@ -416,7 +399,7 @@ public class RunTests
     public void JumpClearsBarrierAndSlidePassesGate(string obstacles, string swipe)
     {
         Play.Run(GameMode.endless);
-        GameObject[] prefabs = Field<GameObject[]>(typeof(TrainsCreator), TrainsCreator.Instance, obstacles);
+        GameObject[] prefabs = Play.Field<GameObject[]>(TrainsCreator.Instance, obstacles);
         GameObject obstacle = Ahead(prefabs[0], -4, 0.8f, Play.Bike._speed * 0.35f);
         Play.Do(swipe);
         Play.Wait(1.5f);
