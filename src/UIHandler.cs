@@ -315,8 +315,8 @@ public class UIHandler : MonoBehaviour
 
     /// <summary>
     /// Both game modes take the same path. Under three continues the continue page opens after 1
-    /// second; from the third on, the result page opens instead. The timer is started in both
-    /// cases, but only the continue page shows it.
+    /// second; from the third on, the result page opens instead. The timer is started only with the
+    /// continue page, so the result page and its saved scores come once per run.
     /// </summary>
     public void Fail()
     {
@@ -324,9 +324,9 @@ public class UIHandler : MonoBehaviour
 
         if (GameManager._mode == GameMode.challenge)
         {
-            startTimer = true;
             if (totalContinues < 3)
             {
+                startTimer = true;
                 Instance.ShowPage(3, 1f);
             }
             else
@@ -337,9 +337,9 @@ public class UIHandler : MonoBehaviour
         }
         else
         {
-            startTimer = true;
             if (totalContinues < 3)
             {
+                startTimer = true;
                 Instance.ShowPage(3, 1f);
             }
             else

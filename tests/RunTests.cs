@@ -310,7 +310,7 @@ public class RunTests
         Assert.Equal(after, GameManager.Instance.fuelLevel);
     }
 
-    /// <summary>UIHandler.Fail offers the continue page while totalContinues is under three; the fourth fail goes to the result page.</summary>
+    /// <summary>UIHandler.Fail offers the continue page while totalContinues is under three; the fourth fail goes to the result page and saves the run's coins once.</summary>
     [Fact]
     public void FourthFailGoesToResultPage()
     {
@@ -322,9 +322,14 @@ public class RunTests
             Assert.Equal("pages: 3", Play.Pages());
             Play.Click("Continue");
         }
+        GameManager.Instance.AddCoin();
+        GameManager.Instance.AddCoin();
+        int coins = PlayerPrefs.GetInt(GameEnums.totalCoins);
         GameManager.Instance.Fail(Play.Bike);
         Play.Wait(1.1f);
         Assert.Equal("pages: 1", Play.Pages());
+        Play.Wait(7f);
+        Assert.Equal(coins + GameManager.coinsCollected, PlayerPrefs.GetInt(GameEnums.totalCoins));
     }
 
     /// <summary>TrackCreator.Update redraws a hill set that would follow a hill set.</summary>
