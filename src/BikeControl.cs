@@ -71,6 +71,7 @@ public class BikeControl : MonoBehaviour
         {
             item.SetActive(false);
         }
+        int ind = UpgradeHandler.selectedBike;
         if (!IsAI)
         {
             bikeSet[UpgradeHandler.selectedBike].SetActive(true);
@@ -78,13 +79,13 @@ public class BikeControl : MonoBehaviour
         }
         else
         {
-            int ind = UnityEngine.Random.Range(0, 8);
+            ind = UnityEngine.Random.Range(0, 8);
             bikeSet[ind].SetActive(true);
             bodySet[ind].SetActive(true);
         }
-            // Takes the animator from the player's selected body even on an AI bike, whose active
-            // body is picked at random.
-            _playerAnimator = bodySet[UpgradeHandler.selectedBike].GetComponent<Animator>();
+            // Takes the animator from the body that shows: the player's selected one, or the AI's
+            // random one.
+            _playerAnimator = bodySet[ind].GetComponent<Animator>();
     }
     void Start()
     {
@@ -324,12 +325,12 @@ public class BikeControl : MonoBehaviour
         Physics.gravity = Vector3.up * -150;
         movingLeft = false; movingRigt = true;
         // From the left lane the target is the middle lane, and from the middle it is the right;
-        // from the right lane xIndex keeps its last value.
+        // between the middle and the right lane, or on it, the target is the right lane.
         if (transform.position.x < 0)
         {
             xIndex = 1;
         }
-        else if (transform.position.x == 0)
+        else if (transform.position.x >= 0)
         {
             xIndex = 2;
         }
@@ -350,12 +351,12 @@ public class BikeControl : MonoBehaviour
         _rigidBody.velocity = Vector3.zero;
         Physics.gravity = Vector3.up * -150;
         movingRigt = false; movingLeft = true;
-        // Mirror of MoveRight: right lane goes to middle, middle goes to left.
+        // Mirror of MoveRight: right lane goes to middle, middle or left of it goes to left.
         if (transform.position.x > 0)
         {
             xIndex = 1;
         }
-        else if (transform.position.x == 0)
+        else if (transform.position.x <= 0)
         {
             xIndex = 0;
         }
@@ -681,16 +682,15 @@ public class BikeControl : MonoBehaviour
         {
             Debug.Log("-- slide Obstacle " + _playerAnimator.GetInteger("Turn"));
             Debug.Log("" + _playerAnimator.GetCurrentAnimatorStateInfo(0).IsName("Slide"));
-            // Counts every slide obstacle reached while the current challenge has a slide target,
-            // before checking whether the slide succeeded.
-            if(ChallengesHandler.Instance._challanges[ChallengesHandler.currentChallenge].targetSlides>0){
-               GameManager.Instance.slides++;
-               GameManager.Instance.totalTargetsCollected++;
-            }
             // Passes if the animator's Turn is 3, the Slide state is playing, or the booster is
-            // on; the collider is then disabled so it counts only once.
+            // on; a pass counts while the current challenge has a slide target, and the collider
+            // is then disabled so it counts only once.
             if (_playerAnimator.GetInteger("Turn") == 3 || _playerAnimator.GetCurrentAnimatorStateInfo(0).IsName("Slide") || boosterOn)
             {
+                if(ChallengesHandler.Instance._challanges[ChallengesHandler.currentChallenge].targetSlides>0){
+                   GameManager.Instance.slides++;
+                   GameManager.Instance.totalTargetsCollected++;
+                }
                 cols.enabled=false;
                 return;
             }
@@ -736,8 +736,9 @@ public class BikeControl : MonoBehaviour
          Physics.IgnoreLayerCollision(8, 9);
         // Uses _orgSpeed, so a second booster never stacks above 1.5 times the base speed.
         _speed = _orgSpeed * 1.5f;
-        // Each pickup schedules its own StopBooster, so overlapping boosters end 5 seconds after
-        // the first one.
+        // Each pickup restarts the 5 seconds, so overlapping boosters end 5 seconds after the last
+        // one.
+        CancelInvoke("StopBooster");
         Invoke("StopBooster", 5);
         Debug.Log("booster activated");
         if (needEffect)
@@ -824,7 +825,9 @@ public class BikeControl : MonoBehaviour
     void DisableShield()
     {
         boosterOn = false;
+        if(NeedCollision){
         Physics.IgnoreLayerCollision(8, 9,false);
+        }
         sheildEffect.SetActive(false);
     }
     void StopBooster()

@@ -246,6 +246,7 @@ public class GameManager : MonoBehaviour
     public void SetNightMode()
     {
         changeToNight = true;
+        changeToDay = false;
         randomTheme = UnityEngine.Random.Range(0, themeColors.Length);
     }
     public void SetDayMode()

@@ -62,26 +62,30 @@ public class MenuRunning : MonoBehaviour
         trackMoving1.position += Vector3.forward * speed;
         trackMoving2.position += Vector3.forward * speed;
 
-        // Once a piece passes z 150 it is recycled as a random different piece placed 336 units
-        // behind the other moving piece.
+        // Once a piece passes z 150 it is hidden and recycled as a random different piece, shown
+        // and placed 336 units behind the other moving piece.
         if (trackMoving1.position.z > 150)
         {
+            trackMoving1.gameObject.SetActive(false);
             trackMoving1 = alltracks[Random.Range(0, alltracks.Length)];
             // Needs at least two entries in alltracks, or this loop never ends.
             while (trackMoving1 == trackMoving2)
             {
                 trackMoving1 = alltracks[Random.Range(0, alltracks.Length)];
             }
+            trackMoving1.gameObject.SetActive(true);
             trackMoving1.position = trackMoving2.position + Vector3.forward * -336;
         }
 
         if (trackMoving2.position.z > 150)
         {
+            trackMoving2.gameObject.SetActive(false);
             trackMoving2 = alltracks[Random.Range(0, alltracks.Length)];
             while (trackMoving2==trackMoving1)
             {
                 trackMoving2 = alltracks[Random.Range(0, alltracks.Length)];
             }
+            trackMoving2.gameObject.SetActive(true);
             trackMoving2.position = trackMoving1.position + Vector3.forward * -336;
         }
 

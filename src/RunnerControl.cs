@@ -177,8 +177,7 @@ public class RunnerControl : MonoBehaviour
 
     public void HideTrally()
     {
-        // Uses the car's local x and y, not the cart's own.
-        _trally.transform.localPosition = new Vector3(_car.transform.localPosition.x, _car.transform.localPosition.y, -5);
+        _trally.transform.localPosition = new Vector3(_trally.transform.localPosition.x, _trally.transform.localPosition.y, -5);
         _trally.SetActive(false);
     }
 

@@ -109,9 +109,8 @@ public class TrackCreator : MonoBehaviour
             _currentTheme = themsList.subwayTheme;
         }
 
-        // hill1 and hill2 are only set for subway and road, so other themes keep whatever values
-        // they held.
-        if (_currentTheme == themsList.subwayTheme)
+        // Every theme's last two sets are its hill sets: road's are set below, the others' here.
+        if (_currentTheme != themsList.roadTheme)
         {
             hill1 = (_currentTheme.Length - 2);
             hill2 = (_currentTheme.Length - 1);
@@ -259,12 +258,11 @@ public class TrackCreator : MonoBehaviour
                 GameManager.Instance.targetVector = new Vector4(randomCurve, curvesList[r].y, 0, 0);
             }
 
-            // Coins are refilled only on the A copy of these two sets, even when the B copy was
-            // the one placed.
+            // Coins are refilled on the copy of these two sets that was just placed.
             if (currentSet == subwaySet || currentSet == bridgeSet)
             {
-                if (_currentTheme[currentSet].A.GetComponent<SpecialTrack>())
-                    _currentTheme[currentSet].A.GetComponent<SpecialTrack>().CreateCoins();
+                if (currentTrack.GetComponent<SpecialTrack>())
+                    currentTrack.GetComponent<SpecialTrack>().CreateCoins();
             }
 
             lastSet = currentSet;

@@ -142,9 +142,8 @@ public class TrainsCreator : MonoBehaviour
 		CreatePowerupsAndCollectables();
 
 
-		// On the water theme GetStopageFrequency returns -1, and any count % -1 is 0 in C#. So
-		// this condition is true on every tick there.
-		if (trainsCreated % GetStopageFrequency() == 0)
+		// On the water theme GetStopageFrequency returns -1: no barriers there.
+		if (GetStopageFrequency() > 0 && trainsCreated % GetStopageFrequency() == 0)
 			AddStopage();
 
 

@@ -42,6 +42,20 @@ public class MenuTests
         float z = track.position.z;
         Play.Wait(1f);
         Assert.Equal(z + 6f, track.position.z, 1);
+
+        // A piece past z 150 is hidden and a piece shown in its place, each time; only the two
+        // moving pieces show.
+        MenuRunning running = UnityEngine.Object.FindObjectOfType<MenuRunning>();
+        for (int i = 0; i < 4; i++)
+        {
+            Transform passing = i % 2 == 0 ? running.trackMoving1 : running.trackMoving2;
+            passing.position = new Vector3(0, 0, 151);
+            Play.Wait(1f / 60f);
+            foreach (Transform piece in running.alltracks)
+            {
+                Assert.Equal(piece == running.trackMoving1 || piece == running.trackMoving2, piece.gameObject.activeSelf);
+            }
+        }
     }
 
     [Fact]

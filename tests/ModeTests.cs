@@ -180,6 +180,7 @@ public class ModeTests
     {
         StartRace();
         BikeControl ai = Play.Find<BikeControl>("Bike_AI");
+        Assert.True(ai._playerAnimator.gameObject.activeInHierarchy, "the opponent's animations play on a hidden rider");
         float aiZ = ai.transform.position.z;
         float playerMarker = MarkerX("PlayerPoint");
         float opponentMarker = MarkerX("OpponentPoint");

@@ -190,7 +190,7 @@ public class RunTests
         Assert.Empty(Host.Exceptions);
     }
 
-    /// <summary>BikeControl.EnableBooster / StopBooster and PlayerBooster smashing a train on the way.</summary>
+    /// <summary>BikeControl.EnableBooster / StopBooster (a second booster runs its own 5 s) and PlayerBooster smashing a train on the way.</summary>
     [Fact]
     public void Job15_PowerUps()
     {
@@ -209,6 +209,16 @@ public class RunTests
         Play.Wait(4.5f);
         Assert.False(bike.boosterOn);
         Assert.Equal(bike._orgSpeed, bike._speed);
+
+        // A second booster taken before the first ends runs its own 5 s.
+        Ahead(Prefab("_booster"), 0, 0.8f, 5);
+        Play.Wait(4f);
+        Ahead(Prefab("_booster"), 0, 0.8f, 5);
+        Play.Wait(3f);
+        Assert.True(bike.boosterOn, "the first booster's end stopped the second");
+        Assert.Equal(bike._orgSpeed * 1.5f, bike._speed);
+        Play.Wait(3f);
+        Assert.False(bike.boosterOn);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -267,6 +277,23 @@ public class RunTests
             Play.Do("swipe " + way);
             Play.Wait(0.4f);
         }
+        Assert.Equal(x, Play.Bike.transform.position.x);
+    }
+
+    /// <summary>BikeControl.MoveRight / MoveLeft: a swipe back halfway through a change from an outer lane returns to it.</summary>
+    [Theory]
+    [InlineData("right", "left", 4f)]
+    [InlineData("left", "right", -4f)]
+    public void SwipeBackMidChangeReturnsToTheOuterLane(string way, string back, float x)
+    {
+        Play.Run(GameMode.endless);
+        Play.Do("swipe " + way);
+        Play.Wait(0.4f);
+        Play.Do("swipe " + way);
+        Play.Wait(0.4f);
+        Play.Do("swipe " + back);
+        Play.Do("swipe " + way);
+        Play.Wait(0.4f);
         Assert.Equal(x, Play.Bike.transform.position.x);
     }
 
@@ -332,21 +359,91 @@ public class RunTests
         Assert.Equal(coins + GameManager.coinsCollected, PlayerPrefs.GetInt(GameEnums.totalCoins));
     }
 
-    /// <summary>TrackCreator.Update redraws a hill set that would follow a hill set.</summary>
-    [Fact]
-    public void HillSetsNeverBackToBack()
+    /// <summary>TrackCreator.Update redraws a hill set that would follow a hill set; the last two sets of each theme are its hills.</summary>
+    [Theory]
+    [InlineData(-1)]
+    [InlineData(4)]
+    public void HillSetsNeverBackToBack(int challenge)
     {
-        Play.Run(GameMode.endless, seed: 3);
+        if (challenge < 0)
+        {
+            Play.Run(GameMode.endless, seed: 3);
+        }
+        else
+        {
+            RunChallenge(challenge, 3);
+        }
         TrackCreator track = TrackCreator.Instance;
+        int firstHill = track._currentTheme.Length - 2;
         List<int> sets = DriveSections(60);
         int hills = 0;
         for (int i = 0; i < sets.Count; i++)
         {
-            bool hill = sets[i] == track.hill1 || sets[i] == track.hill2;
+            bool hill = sets[i] >= firstHill;
             hills += hill ? 1 : 0;
-            Assert.False(hill && i > 0 && (sets[i - 1] == track.hill1 || sets[i - 1] == track.hill2), "hill sets back to back at section " + i + ": " + string.Join(",", sets));
+            Assert.False(hill && i > 0 && sets[i - 1] >= firstHill, "hill sets back to back at section " + i + ": " + string.Join(",", sets));
         }
         Assert.True(hills > 5, "too few hill sets to tell: " + string.Join(",", sets));
+    }
+
+    /// <summary>TrackCreator.Update refills the coins of subway sets 5 and 6 on the copy just placed, A or B.</summary>
+    [Fact]
+    public void SpecialSetCoinsOnThePlacedCopy()
+    {
+        Play.Run(GameMode.endless, seed: 3);
+        TrackCreator track = TrackCreator.Instance;
+        int placedB = 0;
+        for (int i = 0; i < 60; i++)
+        {
+            HashSet<GameObject> before = new HashSet<GameObject>(GameObject.FindGameObjectsWithTag("Coin"));
+            DriveSections(1);
+            if (!track.currentTrack.GetComponent<SpecialTrack>())
+            {
+                continue;
+            }
+            placedB += track.currentTrack.name.EndsWith("_B") ? 1 : 0;
+            float start = track.currentTrack.position.z;
+            List<GameObject> made = new List<GameObject>(GameObject.FindGameObjectsWithTag("Coin"));
+            made.RemoveAll(before.Contains);
+            Assert.Equal(24, made.FindAll(coin => coin.transform.position.z > start && coin.transform.position.z < start + 336).Count);
+        }
+        Assert.True(placedB > 0, "no B copy of sets 5 and 6 was placed");
+    }
+
+    /// <summary>TrainsCreator.CreateInGameElements: the water theme (frequency -1) gets no barriers.</summary>
+    [Fact]
+    public void WaterThemeGetsNoBarriers()
+    {
+        RunChallenge(4);
+        Play.Wait(3f);
+        Assert.True(UnityEngine.Object.FindObjectOfType<TrainMovement>(), "nothing was spawned");
+        string[] barriers = { "Stopage", "GATE_Vehicle", "Stop_Rotate" };
+        foreach (Collider each in UnityEngine.Object.FindObjectsOfType<Collider>())
+        {
+            Assert.DoesNotContain(barriers, name => each.name.StartsWith(name));
+        }
+    }
+
+    /// <summary>BikeControl.OnTriggerEnter "SlideObstacle": in a slide challenge a failed slide counts nothing, a slide counts one.</summary>
+    [Fact]
+    public void OnlyPassedSlidesCount()
+    {
+        RunChallenge(3);
+        GameObject[] gates = Play.Field<GameObject[]>(TrainsCreator.Instance, "_slideStops");
+        Ahead(gates[0], -4, 0.8f, 6);
+        Play.Wait(1f);
+        Assert.True(GameManager.isPause, "the bike did not crash");
+        Assert.Equal(0, GameManager.Instance.slides);
+        Assert.Equal(0, GameManager.Instance.totalTargetsCollected);
+
+        Play.Wait(1f);
+        Play.Click("Continue");
+        Play.Wait(5.5f);
+        Ahead(gates[0], -4, 0.8f, Play.Bike._speed * 0.35f);
+        Play.Do("swipe down");
+        Play.Wait(1.5f);
+        Assert.False(GameManager.isPause, "the bike crashed");
+        Assert.Equal(1, GameManager.Instance.slides);
     }
 
     /// <summary>TrackCreator.IncreasePlayerSpeed stops at playerMaxSpeeds of the challenge's difficulty.</summary>
