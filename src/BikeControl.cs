@@ -146,7 +146,7 @@ public class BikeControl : MonoBehaviour
         if (turningAllowed)
         {
             float clamp = 0;
-            if (movingRigt)
+            if (movingRight)
             {
                 // Lane change at 15 units per second, clamped so the bike stops exactly on the
                 // target x; the exact equality check below depends on that clamp.
@@ -161,7 +161,7 @@ public class BikeControl : MonoBehaviour
                 }
                 if (transform.position.x == xx)
                 {
-                    movingRigt = false;
+                    movingRight = false;
                     // Ends the -150 gravity pull set when the lane change started.
                     Physics.gravity = Vector3.up * -25;
                 }
@@ -239,7 +239,7 @@ public class BikeControl : MonoBehaviour
 
         }
 
-        if (!movingLeft && !movingRigt)
+        if (!movingLeft && !movingRight)
         {
             if (RunnerControl.Instance._car.activeSelf)
             {
@@ -323,7 +323,7 @@ public class BikeControl : MonoBehaviour
     {
         _rigidBody.velocity = Vector3.zero;
         Physics.gravity = Vector3.up * -150;
-        movingLeft = false; movingRigt = true;
+        movingLeft = false; movingRight = true;
         // From the left lane the target is the middle lane, and from the middle it is the right;
         // between the middle and the right lane, or on it, the target is the right lane.
         if (transform.position.x < 0)
@@ -350,7 +350,7 @@ public class BikeControl : MonoBehaviour
     {
         _rigidBody.velocity = Vector3.zero;
         Physics.gravity = Vector3.up * -150;
-        movingRigt = false; movingLeft = true;
+        movingRight = false; movingLeft = true;
         // Mirror of MoveRight: right lane goes to middle, middle or left of it goes to left.
         if (transform.position.x > 0)
         {
@@ -373,7 +373,7 @@ public class BikeControl : MonoBehaviour
 
     public bool isOnRight()
     {
-        return movingRigt;
+        return movingRight;
     }
     public void SetParticleColor()
     {
@@ -388,7 +388,7 @@ public class BikeControl : MonoBehaviour
         _playerAnimator.SetInteger("Turn", 0);
     }
     int xx;
-    bool movingRigt, movingLeft;
+    bool movingRight, movingLeft;
     int xIndex=0;
     [SerializeField]
     public bool isGrounded;
@@ -471,8 +471,8 @@ public class BikeControl : MonoBehaviour
             _rigidBody.angularVelocity = Vector3.zero;
             RunnerControl.Instance.SetToFallAnim();
             // Pushes the crashed bike away from the obstacle's centre.
-            Vector3 noraml = (transform.position - cols.transform.position).normalized;
-            _rigidBody.AddForce(noraml * 1500, ForceMode.Force);
+            Vector3 normal = (transform.position - cols.transform.position).normalized;
+            _rigidBody.AddForce(normal * 1500, ForceMode.Force);
             if (!IsAI)
                 SmoothFollow.Instance.target = null;
         }
@@ -486,8 +486,8 @@ public class BikeControl : MonoBehaviour
             _rigidBody.constraints = RigidbodyConstraints.None;
             _rigidBody.velocity = Vector3.zero;
             _rigidBody.angularVelocity = Vector3.zero;
-            Vector3 noraml = (transform.position - cols.transform.position).normalized;
-            _rigidBody.AddForce(noraml * 1500, ForceMode.Force);
+            Vector3 normal = (transform.position - cols.transform.position).normalized;
+            _rigidBody.AddForce(normal * 1500, ForceMode.Force);
             RunnerControl.Instance.SetToFallAnim();
             if (!IsAI)
                 SmoothFollow.Instance.target = null;
@@ -665,8 +665,8 @@ public class BikeControl : MonoBehaviour
             _rigidBody.constraints = RigidbodyConstraints.None;
             _rigidBody.velocity = Vector3.zero;
             _rigidBody.angularVelocity = Vector3.zero;
-            Vector3 noraml = (transform.position - cols.transform.position).normalized;
-            _rigidBody.AddForce(noraml * 1500, ForceMode.Force);
+            Vector3 normal = (transform.position - cols.transform.position).normalized;
+            _rigidBody.AddForce(normal * 1500, ForceMode.Force);
             if (!IsAI)
                 SmoothFollow.Instance.target = null;
             SoundManager.obj.PlaySource3Clip(1);

@@ -523,7 +523,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// The bike is reset only while fuel remains, and fuel is refilled after that check.
     /// </summary>
-    public static void Contiue()
+    public static void Continue()
     {
         UIHandler.Instance.ShowPage(0);
         if (Instance.fuelLevel > 0)
@@ -570,7 +570,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Maps difficulty to 0 to 3; any other value counts as medium.
     /// </summary>
-    public int GetDiffultIndex
+    public int GetDifficultyIndex
     {
         get
         {

@@ -4,7 +4,7 @@ public class PlayerBooster : MonoBehaviour
 {
     [SerializeField] BikeControl _player;
 
-    RigidbodyConstraints _constrains;
+    RigidbodyConstraints _constraints;
 
     // Start is called before the first frame update
     void Start()

@@ -130,7 +130,7 @@ public class TrackCreator : MonoBehaviour
             TrainsCreator.Instance.SetInterval(1.1f);
     }
 
-    int lastSet, hillsationLoop, randomCurve;
+    int lastSet, hillStationLoop, randomCurve;
     bool changeCurve;
     void Update()
     {
@@ -191,7 +191,7 @@ public class TrackCreator : MonoBehaviour
 
                 // Resets even when a flat set is picked, so a new hill stretch always starts with
                 // a fresh count.
-                hillsationLoop = 0;
+                hillStationLoop = 0;
             }
             else
             {
@@ -210,13 +210,13 @@ public class TrackCreator : MonoBehaviour
                         hillLeft = true;
                     }
 
-                    hillsationLoop = 0;
+                    hillStationLoop = 0;
                 }
                 else
                 {
                     // The hill state clears only after two flat sets in a row following a hill.
-                    hillsationLoop++;
-                    if (hillsationLoop > 1)
+                    hillStationLoop++;
+                    if (hillStationLoop > 1)
                     {
                         IsHillStation = false;
                     }
@@ -243,7 +243,7 @@ public class TrackCreator : MonoBehaviour
             }
             trackLoop++;
             _index++;
-            TrainsCreator.Instance.InCreaseTrainsSpeed();
+            TrainsCreator.Instance.IncreaseTrainsSpeed();
 
             // _index flips between 0 and 1 so the A and B copies take turns.
             if (_index > 1)
@@ -308,10 +308,10 @@ public class TrackCreator : MonoBehaviour
     float[] playerSpeedIncrement = { 1, 1.1f, 1.2f, 1.3f };
     void IncreasePlayerSpeed()
     {
-        GameManager.Instance._bikeControl._speed += playerSpeedIncrement[GameManager.Instance.GetDiffultIndex];
+        GameManager.Instance._bikeControl._speed += playerSpeedIncrement[GameManager.Instance.GetDifficultyIndex];
 
         // At difficulty index 2, for example, speed grows by 1.2 per section and stops at 27.
-        GameManager.Instance._bikeControl._speed = Mathf.Clamp(GameManager.Instance._bikeControl._speed, 0, playerMaxSpeeds[GameManager.Instance.GetDiffultIndex]);
+        GameManager.Instance._bikeControl._speed = Mathf.Clamp(GameManager.Instance._bikeControl._speed, 0, playerMaxSpeeds[GameManager.Instance.GetDifficultyIndex]);
 
         // Current speed is set too, so the raised value takes effect at once.
         GameManager.Instance._bikeControl._currentSpeed = GameManager.Instance._bikeControl._speed;

@@ -59,8 +59,8 @@ public class TrainsCreator : MonoBehaviour
 	public GameManager _gameManager;
 	int trainsCreated;
 	int trainsSpeed = 20;
-	float[] trafficIntevals = { 1.1f, 1.1f, 1f, 0.9f };
-	float[] trainsIntevals = { 3f, 2.8f, 2.6f, 2.3f };
+	float[] trafficIntervals = { 1.1f, 1.1f, 1f, 0.9f };
+	float[] trainsIntervals = { 3f, 2.8f, 2.6f, 2.3f };
 	int[] compartMaxCounts = { 7,7,8,9 };
 	int[] trainChangeInSpeed = { 1,1,1,2 };
 	int[] trainMaxSpeeds= { 30,40,50,60 };
@@ -170,12 +170,12 @@ public class TrainsCreator : MonoBehaviour
         if (TrackCreator.Instance._currentTheme == TrackCreator.Instance.themsList.subwayTheme)
         {
             if (ChallengesHandler.Instance._challanges[ChallengesHandler.currentChallenge].targetSlides <= 0)
-                return stoppageDifficultFrequencySubway[GameManager.Instance.GetDiffultIndex];
+                return stoppageDifficultFrequencySubway[GameManager.Instance.GetDifficultyIndex];
             else if (ChallengesHandler.Instance._challanges[ChallengesHandler.currentChallenge].targetSlides > 0)
-                return stoppageDifficultFrequencyRoad[GameManager.Instance.GetDiffultIndex];
+                return stoppageDifficultFrequencyRoad[GameManager.Instance.GetDifficultyIndex];
         }
         else if (TrackCreator.Instance._currentTheme == TrackCreator.Instance.themsList.roadTheme)
-            return stoppageDifficultFrequencyRoad[GameManager.Instance.GetDiffultIndex];
+            return stoppageDifficultFrequencyRoad[GameManager.Instance.GetDifficultyIndex];
 
         if (TrackCreator.Instance._currentTheme == TrackCreator.Instance.themsList.waterTheme)
             return -1;
@@ -407,11 +407,11 @@ public class TrainsCreator : MonoBehaviour
         {
 			// Road spacing is random within 0.2 seconds above the difficulty's base. On the
 			// hardest index the road base is 0.9, so the interval falls between 0.9 and 1.1.
-			_interval = Random.Range(trafficIntevals[GameManager.Instance.GetDiffultIndex], trafficIntevals[GameManager.Instance.GetDiffultIndex] + 0.2f);
+			_interval = Random.Range(trafficIntervals[GameManager.Instance.GetDifficultyIndex], trafficIntervals[GameManager.Instance.GetDifficultyIndex] + 0.2f);
         }
         else
         {
-			_interval = Random.Range(trainsIntevals[GameManager.Instance.GetDiffultIndex], trainsIntevals[GameManager.Instance.GetDiffultIndex] + 0.2f);
+			_interval = Random.Range(trainsIntervals[GameManager.Instance.GetDifficultyIndex], trainsIntervals[GameManager.Instance.GetDifficultyIndex] + 0.2f);
         }
 
 	}
@@ -470,7 +470,7 @@ public class TrainsCreator : MonoBehaviour
 	/// Each call raises the shared speed by the step for the current difficulty, capped at that
 	/// difficulty's maximum. On easy the speed goes up by 1 per call, from 20 up to 30.
 	/// </summary>
-	public void InCreaseTrainsSpeed()
+	public void IncreaseTrainsSpeed()
 	{
 		switch (_gameManager._difficutlyLevel)
 		{

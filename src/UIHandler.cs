@@ -554,7 +554,7 @@ public class UIHandler : MonoBehaviour
 
         totalContinues++;
         cancelTimer();
-        GameManager.Contiue();
+        GameManager.Continue();
     }
 
     /// <summary>
@@ -716,7 +716,7 @@ public class UIHandler : MonoBehaviour
     public void ShowIGChallengeUI(bool need, bool showTargStatusUI = false)
     {
         igChallengeUI.SetActive(need);
-        SowIgTargStatusUI(false);
+        ShowIgTargStatusUI(false);
         Debug.Log("**** ShowIGChallengeUI " + need);
         if (need)
         {
@@ -770,11 +770,11 @@ public class UIHandler : MonoBehaviour
         }
         if (showTargStatusUI)
         {
-            SowIgTargStatusUI(true);
+            ShowIgTargStatusUI(true);
         }
     }
 
-    public void SowIgTargStatusUI(bool need)
+    public void ShowIgTargStatusUI(bool need)
     {
         igTargStatusUI.SetActive(need);
     }
