@@ -121,7 +121,7 @@ public class BikeControl : MonoBehaviour
 
     }
 
-    float val;
+    float leanAngle;
     private void FixedUpdate()
     {
         // While paused or stopped, nothing moves and the engine sound is disabled.
@@ -152,14 +152,14 @@ public class BikeControl : MonoBehaviour
                 // target x; the exact equality check below depends on that clamp.
                 transform.position += Vector3.right * (Time.deltaTime * 15);
                 clamp = transform.position.x;
-                transform.position = new Vector3(Mathf.Clamp(clamp, -5, xx), transform.position.y, transform.position.z);
+                transform.position = new Vector3(Mathf.Clamp(clamp, -5, targetX), transform.position.y, transform.position.z);
 
                 if (RunnerControl.Instance._car.activeSelf)
                 {
                     RunnerControl.Instance._car.transform.rotation = Quaternion.Slerp(RunnerControl.Instance._car.transform.rotation, Quaternion.Euler(0, 130, 0), Time.deltaTime * 3);
 
                 }
-                if (transform.position.x == xx)
+                if (transform.position.x == targetX)
                 {
                     movingRight = false;
                     // Ends the -150 gravity pull set when the lane change started.
@@ -171,13 +171,13 @@ public class BikeControl : MonoBehaviour
             {
                 transform.position -= Vector3.right * (Time.deltaTime * 15);
                 clamp = transform.position.x;
-                transform.position = new Vector3(Mathf.Clamp(clamp, xx, 5), transform.position.y, transform.position.z);
+                transform.position = new Vector3(Mathf.Clamp(clamp, targetX, 5), transform.position.y, transform.position.z);
                 if (RunnerControl.Instance._car.activeSelf)
                 {
                     RunnerControl.Instance._car.transform.rotation = Quaternion.Slerp(RunnerControl.Instance._car.transform.rotation, Quaternion.Euler(0, 50, 0), Time.deltaTime * 3);
 
                 }
-                if (transform.position.x == xx)
+                if (transform.position.x == targetX)
                 {
                     movingLeft = false;
                     Physics.gravity = Vector3.up * -25;
@@ -336,7 +336,7 @@ public class BikeControl : MonoBehaviour
         }
         // The lane target is taken from the current x, so a new press mid-change re-targets from
         // where the bike is now.
-        xx = playerXposes[xIndex];
+        targetX = playerXposes[xIndex];
 
         if (PlayerHelp.Instance)
         {
@@ -360,7 +360,7 @@ public class BikeControl : MonoBehaviour
         {
             xIndex = 0;
         }
-        xx = playerXposes[xIndex];
+        targetX = playerXposes[xIndex];
         if (PlayerHelp.Instance)
         {
             PlayerHelp.Instance.Invoke("checkPlayerTurn", 1);
@@ -387,7 +387,7 @@ public class BikeControl : MonoBehaviour
         SmoothFollow.Instance.EnableOriginalView();
         _playerAnimator.SetInteger("Turn", 0);
     }
-    int xx;
+    int targetX;
     bool movingRight, movingLeft;
     int xIndex=0;
     [SerializeField]
@@ -403,36 +403,36 @@ public class BikeControl : MonoBehaviour
         transform.position -= Vector3.right * 0.1f;
         // Lean angle grows by 4 per call up to 30; NormalizeTurn eases it back toward 0 by 4 per
         // call.
-        val += 4;
-        val = Mathf.Clamp(val, 0, 30);
-        targRotation = Quaternion.Euler(new Vector3(0, -bikeDrift, 1) * val);
+        leanAngle += 4;
+        leanAngle = Mathf.Clamp(leanAngle, 0, 30);
+        targRotation = Quaternion.Euler(new Vector3(0, -bikeDrift, 1) * leanAngle);
         isTurning=true;
     }
     public void NormalizeTurn()
     {
         if (!isTurning)
         {
-            if (val > 0)
+            if (leanAngle > 0)
             {
-                val -= 4;
-                val = Mathf.Clamp(val, 0, 90);
+                leanAngle -= 4;
+                leanAngle = Mathf.Clamp(leanAngle, 0, 90);
             }
             else
             {
-                val += 4;
-                val = Mathf.Clamp(val, -90, 0);
+                leanAngle += 4;
+                leanAngle = Mathf.Clamp(leanAngle, -90, 0);
             }
 
-            targRotation = Quaternion.Euler(new Vector3(transform.rotation.x, -bikeDrift, 1) * val);
+            targRotation = Quaternion.Euler(new Vector3(transform.rotation.x, -bikeDrift, 1) * leanAngle);
         }
     }
 
     public void RightTurnAI()
     {
         transform.position += Vector3.right * 0.1f;
-        val -= 4;
-        val = Mathf.Clamp(val, -30, 0);
-        targRotation = Quaternion.Euler(new Vector3(0, -bikeDrift, 1) * val);
+        leanAngle -= 4;
+        leanAngle = Mathf.Clamp(leanAngle, -30, 0);
+        targRotation = Quaternion.Euler(new Vector3(0, -bikeDrift, 1) * leanAngle);
         isTurning=true;
     }
 

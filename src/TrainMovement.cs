@@ -14,20 +14,20 @@ public class TrainMovement : MonoBehaviour {
     /// <summary>
     /// Once a RightTurn trigger has been passed, only a NoTurn trigger clears it.
     /// </summary>
-    void OnTriggerEnter(Collider cold)
+    void OnTriggerEnter(Collider cols)
     {
 
 
-        if (cold.CompareTag("LeftTurn"))
+        if (cols.CompareTag("LeftTurn"))
         {
 
         }
-        if (cold.CompareTag("RightTurn"))
+        if (cols.CompareTag("RightTurn"))
         {
             rightTurn = true;
         }
 
-        if (cold.CompareTag("NoTurn"))
+        if (cols.CompareTag("NoTurn"))
         {
             straight = true;
             rightTurn = false;
