@@ -21,7 +21,6 @@ public class AiController : MonoBehaviour
             return;
 
         RaycastHit hit;
-        hit = new RaycastHit();
 
         Debug.DrawRay(transform.position, Vector3.forward * 10f, Color.red);
 

@@ -145,14 +145,12 @@ public class BikeControl : MonoBehaviour
         }
         if (turningAllowed)
         {
-            float clamp = 0;
             if (movingRight)
             {
                 // Lane change at 15 units per second, clamped so the bike stops exactly on the
                 // target x; the exact equality check below depends on that clamp.
                 transform.position += Vector3.right * (Time.deltaTime * 15);
-                clamp = transform.position.x;
-                transform.position = new Vector3(Mathf.Clamp(clamp, -5, targetX), transform.position.y, transform.position.z);
+                transform.position = new Vector3(Mathf.Clamp(transform.position.x, -5, targetX), transform.position.y, transform.position.z);
 
                 if (RunnerControl.Instance._car.activeSelf)
                 {
@@ -170,8 +168,7 @@ public class BikeControl : MonoBehaviour
             if (movingLeft)
             {
                 transform.position -= Vector3.right * (Time.deltaTime * 15);
-                clamp = transform.position.x;
-                transform.position = new Vector3(Mathf.Clamp(clamp, targetX, 5), transform.position.y, transform.position.z);
+                transform.position = new Vector3(Mathf.Clamp(transform.position.x, targetX, 5), transform.position.y, transform.position.z);
                 if (RunnerControl.Instance._car.activeSelf)
                 {
                     RunnerControl.Instance._car.transform.rotation = Quaternion.Slerp(RunnerControl.Instance._car.transform.rotation, Quaternion.Euler(0, 50, 0), Time.deltaTime * 3);
@@ -197,7 +194,7 @@ public class BikeControl : MonoBehaviour
         // Caps speed at 20 so ramp and crash forces can't launch the bike arbitrarily far.
         _rigidBody.velocity = Vector3.ClampMagnitude(_rigidBody.velocity, 20);
 
-        RaycastHit hit = new RaycastHit();
+        RaycastHit hit;
         // Looks from 1 unit above the bike down 3 units; only hits on layer 11 count as ground,
         // and hits on other layers leave isGrounded unchanged.
         if (Physics.Raycast(transform.position + Vector3.up * 1, -Vector3.up * 3, out hit, 3))
@@ -627,7 +624,7 @@ public class BikeControl : MonoBehaviour
             targRotation = Quaternion.identity;
             _playerAnimator.SetInteger("Turn", 0);
         }
-        if (cols.GetComponent<Collider>().CompareTag("StationTriggerExit"))
+        if (cols.CompareTag("StationTriggerExit"))
         {
             SmoothFollow.Instance.EnableStationView();
             if (!IsAI)

@@ -339,7 +339,7 @@ public class ChallengesHandler : MonoBehaviour
         UIHandler.Instance.ingameDetail.text = "Collect X " + (_challanges[currentChallenge].totalTargetsCollection - GameManager.Instance.totalTargetsCollected) + " ";
         // The divisor is at least 1 here because this is only scheduled when the total is above
         // zero.
-        float progress = (float)GameManager.Instance.totalTargetsCollected / (float)_challanges[currentChallenge].totalTargetsCollection;
+        float progress = (float)GameManager.Instance.totalTargetsCollected / _challanges[currentChallenge].totalTargetsCollection;
             UIHandler.Instance._targetCollectedProgress.fillAmount = progress;
         EvaluateAll();
     }

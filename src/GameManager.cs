@@ -106,7 +106,7 @@ public class GameManager : MonoBehaviour
         Instance = this;
         // Stays paused until a countdown coroutine clears it.
         isPause = true;
-        helpUI.gameObject.SetActive(false);
+        helpUI.SetActive(false);
         _countDownTxt.text = string.Empty;
         // A player who has never seen help is forced into help mode, whatever mode was chosen.
         if (PlayerPrefs.GetInt(GameEnums.helpShowed, 0) == 0)
@@ -124,7 +124,7 @@ public class GameManager : MonoBehaviour
         else if (_mode == GameMode.help)
         {
             StartCoroutine(countDownSmall());
-            helpUI.gameObject.SetActive(true);
+            helpUI.SetActive(true);
             HelpActive = true;
             _bikeControl.turningAllowed = false;
         }
@@ -283,7 +283,7 @@ public class GameManager : MonoBehaviour
         }
         if(GameObject.Find("CanvasLoading"))
         {
-            Destroy(GameObject.Find("CanvasLoading").gameObject);
+            Destroy(GameObject.Find("CanvasLoading"));
         }
     }
 

@@ -44,7 +44,7 @@ public class PlayerHelp : MonoBehaviour {
 			
 		// Looks 4 units straight ahead each frame; each collider that triggers a prompt is
 		// disabled so it cannot trigger again on the next frame.
-		RaycastHit hit = new RaycastHit ();
+		RaycastHit hit;
 		if (Physics.Raycast (transform.position, Vector3.forward,out hit,4f)) {
 			Debug.Log ("hits " + hit.collider.gameObject.name);
 			if (hit.collider.gameObject.CompareTag ("Danger")) {

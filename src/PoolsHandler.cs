@@ -51,36 +51,36 @@ public class PoolsHandler : MonoBehaviour {
 		}
 
 		for (int i = 0; i < totalNeed; i++) {
-			GameObject g = Instantiate (poolObjects [0], pool1.transform) as GameObject;
+			GameObject g = Instantiate (poolObjects [0], pool1.transform);
 			poolList1.Add (g);
 			g.SetActive (false);
 		}
 
 		for (int i = 0; i < totalNeed; i++) {
-			GameObject g = Instantiate (poolObjects [1], pool2.transform) as GameObject;
+			GameObject g = Instantiate (poolObjects [1], pool2.transform);
 			poolList2.Add (g);
 			g.SetActive (false);
 		}
 
 		for (int i = 0; i < totalNeed; i++) {
-			GameObject g = Instantiate (poolObjects [2], pool3.transform) as GameObject;
+			GameObject g = Instantiate (poolObjects [2], pool3.transform);
 			poolList3.Add (g);
 			g.SetActive (false);
 		}
 
 		for (int i = 0; i < totalNeed; i++) {
-			GameObject g = Instantiate (poolObjects [3], pool4.transform) as GameObject;
+			GameObject g = Instantiate (poolObjects [3], pool4.transform);
 			poolList4.Add (g);
 			g.SetActive (false);
 		}
 
 		for (int i = 0; i < totalNeed; i++) {
-			GameObject g = Instantiate (poolObjects [4], pool5.transform) as GameObject;
+			GameObject g = Instantiate (poolObjects [4], pool5.transform);
 			poolList5.Add (g);
 			g.SetActive (false);
 		}
 		for (int i = 0; i < totalNeed; i++) {
-			GameObject g = Instantiate (poolObjects [5], pool6.transform) as GameObject;
+			GameObject g = Instantiate (poolObjects [5], pool6.transform);
 			poolList6.Add (g);
 			g.SetActive (false);
 		}
@@ -98,7 +98,7 @@ public class PoolsHandler : MonoBehaviour {
 			if (poolList1.Count > 0) {
 				tempGob = poolList1 [0];
 			} else {
-				tempGob = Instantiate (poolObjects [0],pool1.transform) as GameObject;
+				tempGob = Instantiate (poolObjects [0],pool1.transform);
 				poolList1.Add (tempGob);
 			}
 
@@ -112,7 +112,7 @@ public class PoolsHandler : MonoBehaviour {
 			if (poolList2.Count > 0) {
 				tempGob = poolList2 [0];
 			} else {
-				tempGob = Instantiate (poolObjects [1] , pool2.transform) as GameObject;
+				tempGob = Instantiate (poolObjects [1] , pool2.transform);
 				poolList2.Add (tempGob);
 			}
 
@@ -126,7 +126,7 @@ public class PoolsHandler : MonoBehaviour {
 			if (poolList3.Count > 0) {
 				tempGob = poolList3 [0];
 			} else {
-				tempGob = Instantiate (poolObjects [2],pool3.transform) as GameObject;
+				tempGob = Instantiate (poolObjects [2],pool3.transform);
 				poolList3.Add (tempGob);
 			}
 			tempGob.transform.position = pos;
@@ -139,7 +139,7 @@ public class PoolsHandler : MonoBehaviour {
 			if (poolList4.Count > 0) {
 				tempGob = poolList4 [0];
 			} else {
-				tempGob = Instantiate (poolObjects [3],pool4.transform) as GameObject;
+				tempGob = Instantiate (poolObjects [3],pool4.transform);
 				poolList4.Add (tempGob);
 			}
 			tempGob.transform.position = pos;
@@ -151,7 +151,7 @@ public class PoolsHandler : MonoBehaviour {
 			if (poolList5.Count > 0) {
 				tempGob = poolList5 [0];
 			} else {
-				tempGob = Instantiate (poolObjects [4], pool5.transform) as GameObject;
+				tempGob = Instantiate (poolObjects [4], pool5.transform);
 				poolList5.Add (tempGob);
 			}
 			tempGob.transform.position = pos;
@@ -164,7 +164,7 @@ public class PoolsHandler : MonoBehaviour {
 			if (poolList6.Count > 0) {
 				tempGob = poolList6 [0];
 			} else {
-				tempGob = Instantiate (poolObjects [5], pool6.transform) as GameObject;
+				tempGob = Instantiate (poolObjects [5], pool6.transform);
 				poolList6.Add (tempGob);
 			}
 			tempGob.transform.position = pos;

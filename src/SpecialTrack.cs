@@ -17,22 +17,22 @@ public class SpecialTrack : MonoBehaviour {
 	public void CreateCoins(){
 		Debug.Log ("create Subway coins");
 		for (int i = 0; i < 8; i++) {
-			GameObject g = Instantiate (_coin, startPoint.position, Quaternion.identity)as GameObject;
+			GameObject g = Instantiate (_coin, startPoint.position, Quaternion.identity);
 			g.transform.position += Vector3.up * 1.5f;
-			g.transform.position += Vector3.forward * ((float)i * 6f);
-			g.transform.position += Vector3.right * ((float)0 * 1f);
+			g.transform.position += Vector3.forward * (i * 6f);
+			g.transform.position += Vector3.right * 0;
 		}
 		for (int i = 12; i < 20; i++) {
-			GameObject g = Instantiate (_coin, startPoint.position, Quaternion.identity)as GameObject;
+			GameObject g = Instantiate (_coin, startPoint.position, Quaternion.identity);
 			g.transform.position += Vector3.up * 1.5f;
-			g.transform.position += Vector3.forward * ((float)(i+5) * 6f);
-			g.transform.position += Vector3.right * ((float)-4);
+			g.transform.position += Vector3.forward * ((i+5) * 6f);
+			g.transform.position += Vector3.right * -4;
 		}
 		for (int i = 24; i < 32; i++) {
-			GameObject g = Instantiate (_coin, startPoint.position, Quaternion.identity)as GameObject;
+			GameObject g = Instantiate (_coin, startPoint.position, Quaternion.identity);
 			g.transform.position += Vector3.up * 1.5f;
-			g.transform.position += Vector3.forward * ((float)(i+5) * 6f);
-			g.transform.position += Vector3.right * ((float)4);
+			g.transform.position += Vector3.forward * ((i+5) * 6f);
+			g.transform.position += Vector3.right * 4;
 		}
 	}
 }

@@ -19,9 +19,9 @@ public class StaticTrafficObject : MonoBehaviour {
 	public void AddCollectable(){
 		totalShowed++;
 		if (ChallengesHandler.Instance.currentCollectables.Count > 0) {
-			GameObject collectable = Instantiate (TrainsCreator.Instance.GetCollectable ()
+			Instantiate (TrainsCreator.Instance.GetCollectable ()
 				, points [Random.Range (0, points.Length)].position
-				, Quaternion.identity) as GameObject;
+				, Quaternion.identity);
 		}
 	}
 
@@ -31,8 +31,8 @@ public class StaticTrafficObject : MonoBehaviour {
 	public void AddBooster(){
 		if (BikeControl.Instance.boosterOn)
 			return;
-		GameObject collectable = Instantiate (TrainsCreator.Instance.GetBooster ()
+		Instantiate (TrainsCreator.Instance.GetBooster ()
 			, powerupPoints [Random.Range (0, powerupPoints.Length)].position
-			, Quaternion.identity) as GameObject;
+			, Quaternion.identity);
 	}
 }

@@ -68,7 +68,7 @@ public class TrainsCreator : MonoBehaviour
 	bool rampAdded;
 	bool coinsAdded;
 	float distanceToAdd;
-	public UnityEngine.GameObject[] AllCollectables;
+	public GameObject[] AllCollectables;
 
 
 
@@ -327,37 +327,37 @@ public class TrainsCreator : MonoBehaviour
 			switch (_tracksAvailable)
 			{
 				case TracksAvailable.all:
-					randomRow = UnityEngine.Random.Range(0, xPoses.Length);
+					randomRow = Random.Range(0, xPoses.Length);
 					// Picks a different lane from the previous spawn. If lastRow is an index the
 					// current array doesn't have, the first draw is kept. The two-lane arrays have
 					// indices 0 and 1 only, so a lastRow of 2 left by the three-lane case never
 					// blocks a draw.
 					while (randomRow == lastRow)
-						randomRow = UnityEngine.Random.Range(0, xPoses.Length);
+						randomRow = Random.Range(0, xPoses.Length);
 
 					lastRow = randomRow;
 					gob.transform.position += Vector3.right * xPoses[randomRow];
 					break;
 
 				case TracksAvailable.leftAndRight:
-					randomRow = UnityEngine.Random.Range(0, xPosesLeftRight.Length);
+					randomRow = Random.Range(0, xPosesLeftRight.Length);
 					while (randomRow == lastRow)
-						randomRow = UnityEngine.Random.Range(0, xPosesLeftRight.Length);
+						randomRow = Random.Range(0, xPosesLeftRight.Length);
 					lastRow = randomRow;
 					gob.transform.position += Vector3.right * xPosesLeftRight[randomRow];
 					break;
 
 				case TracksAvailable.middleAndLeft:
-					randomRow = UnityEngine.Random.Range(0, xPosesMiddleAndLeft.Length);
+					randomRow = Random.Range(0, xPosesMiddleAndLeft.Length);
 					while (randomRow == lastRow)
-						randomRow = UnityEngine.Random.Range(0, xPosesMiddleAndLeft.Length);
+						randomRow = Random.Range(0, xPosesMiddleAndLeft.Length);
 					lastRow = randomRow;
 					gob.transform.position += Vector3.right * xPosesMiddleAndLeft[randomRow];
 					break;
 				case TracksAvailable.middleAndRight:
-					randomRow = UnityEngine.Random.Range(0, xPosesMiddleAndRight.Length);
+					randomRow = Random.Range(0, xPosesMiddleAndRight.Length);
 					while (randomRow == lastRow)
-						randomRow = UnityEngine.Random.Range(0, xPosesMiddleAndRight.Length);
+						randomRow = Random.Range(0, xPosesMiddleAndRight.Length);
 					lastRow = randomRow;
 					gob.transform.position += Vector3.right * xPosesMiddleAndRight[randomRow];
 					break;
@@ -438,23 +438,23 @@ public class TrainsCreator : MonoBehaviour
 		{
 			case Difficulty.easy:
 				gob.GetComponent<TrainMovement>()._speed = trainsSpeed;
-				compartmentCount = UnityEngine.Random.Range(Mathf.RoundToInt(compartMaxCounts[0] / 1.5f), compartMaxCounts[0]);
+				compartmentCount = Random.Range(Mathf.RoundToInt(compartMaxCounts[0] / 1.5f), compartMaxCounts[0]);
 				break;
 			case Difficulty.medium:
 				gob.GetComponent<TrainMovement>()._speed = trainsSpeed;
-				compartmentCount = UnityEngine.Random.Range(Mathf.RoundToInt(compartMaxCounts[1] / 1.5f), compartMaxCounts[1]);
+				compartmentCount = Random.Range(Mathf.RoundToInt(compartMaxCounts[1] / 1.5f), compartMaxCounts[1]);
 				break;
 			case Difficulty.hard:
 				gob.GetComponent<TrainMovement>()._speed = trainsSpeed;
-				compartmentCount = UnityEngine.Random.Range(Mathf.RoundToInt(compartMaxCounts[2] / 1.5f), compartMaxCounts[2]);
+				compartmentCount = Random.Range(Mathf.RoundToInt(compartMaxCounts[2] / 1.5f), compartMaxCounts[2]);
 				break;
 			case Difficulty.extremeHard:
 				gob.GetComponent<TrainMovement>()._speed = trainsSpeed;
-				compartmentCount = UnityEngine.Random.Range(Mathf.RoundToInt(compartMaxCounts[3] / 1.5f), compartMaxCounts[3]);
+				compartmentCount = Random.Range(Mathf.RoundToInt(compartMaxCounts[3] / 1.5f), compartMaxCounts[3]);
 				break;
 			default:
 				gob.GetComponent<TrainMovement>()._speed = trainsSpeed;
-				compartmentCount = UnityEngine.Random.Range(Mathf.RoundToInt(compartMaxCounts[1] / 1.5f), compartMaxCounts[1]);
+				compartmentCount = Random.Range(Mathf.RoundToInt(compartMaxCounts[1] / 1.5f), compartMaxCounts[1]);
 				break;
 		}
 
@@ -676,7 +676,7 @@ public class TrainsCreator : MonoBehaviour
 
 		if (!TrackCreator.Instance.IsHillStation)
 		{
-			int index = UnityEngine.Random.Range(0, xPoses.Length);
+			int index = Random.Range(0, xPoses.Length);
 			GameObject gob;
 			for (int j = 0; j < 5; j++)
 			{
@@ -710,7 +710,7 @@ public class TrainsCreator : MonoBehaviour
 	{
 		distanceToAdd = _player.position.z + trackLength;
 
-		GameObject gob = Instantiate(trainObjects[UnityEngine.Random.Range(0, trainObjects.Length)], Vector3.forward * distanceToAdd, Quaternion.identity);
+		GameObject gob = Instantiate(trainObjects[Random.Range(0, trainObjects.Length)], Vector3.forward * distanceToAdd, Quaternion.identity);
 		gob.GetComponent<TrainMovement>()._speed = 30;
 		gob.transform.position += Vector3.up * 2;
 

@@ -116,7 +116,7 @@ public class UIHandler : MonoBehaviour
             // scene has started.
             if (GameObject.Find("IngameLoading") != null)
             {
-                Destroy(GameObject.Find("IngameLoading").gameObject);
+                Destroy(GameObject.Find("IngameLoading"));
             }
         }
         PlayerPrefs.GetInt(GameEnums.ProfilePic, 0);
@@ -650,7 +650,7 @@ public class UIHandler : MonoBehaviour
     /// </summary>
     public void AddCoin()
     {
-        GameObject _temp = Instantiate(_coinRef, coinPos.transform) as GameObject;
+        GameObject _temp = Instantiate(_coinRef, coinPos.transform);
         _temp.transform.localScale = Vector3.one;
         _temp.transform.localPosition = Vector3.zero;
         _temp.transform.DOMove(ingameCoinStatus.transform.position, 0.3f);
@@ -664,7 +664,7 @@ public class UIHandler : MonoBehaviour
     /// </summary>
     public void AddCollectable(int _index)
     {
-        GameObject _temp = Instantiate(_collectableRef, coinPos.transform) as GameObject;
+        GameObject _temp = Instantiate(_collectableRef, coinPos.transform);
         _temp.GetComponent<Image>().sprite = collectableSprites[_index];
         _temp.transform.localScale = Vector3.one;
         _temp.transform.localPosition = Vector3.zero;
