@@ -24,14 +24,9 @@ public class CamFollowSimple : MonoBehaviour
         // overshoots the target point.
         transform.position = Vector3.MoveTowards(transform.position, player.position + offset, Time.deltaTime * distance);
     }
-    /// <summary>
-    /// Vector3 is a struct, so offset is copied, edited and assigned back.
-    /// </summary>
     public void SetOffsetZ(float val)
     {
-        Vector3 off = offset;
-        off.z = val;
-        offset = off;
+        offset.z = val;
     }
     
 

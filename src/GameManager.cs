@@ -412,7 +412,7 @@ public class GameManager : MonoBehaviour
         }
         // One meter is 0.3 world units along z, plus bonusDistance. Example: z = 1000 plus a bonus
         // of 20 gives 320.
-        distance = Mathf.RoundToInt(_player.transform.position.z * 0.3f) + bonusDistance;
+        distance = Mathf.RoundToInt(_player.position.z * 0.3f) + bonusDistance;
         // True on every frame spent at a multiple of 500, including 0 at the start.
         if (distance % 500 == 0)
         {
@@ -421,7 +421,7 @@ public class GameManager : MonoBehaviour
         }
         if (_mode == GameMode.multiplay)
         {
-            oppDistance = Mathf.RoundToInt(_oppPlayer.transform.position.z * 0.3f);
+            oppDistance = Mathf.RoundToInt(_oppPlayer.position.z * 0.3f);
             // Both checks run every frame while play continues, so both can fire in the same frame
             // and the opponent text then wins.
             if (distance >= targetDistances[distanceIndex])
@@ -454,14 +454,14 @@ public class GameManager : MonoBehaviour
             _point2.localPosition = position2;
 
             // Trains spawn ahead of whoever leads.
-            if (_player.transform.position.z > _oppPlayer.transform.position.z)
+            if (_player.position.z > _oppPlayer.position.z)
             {
-                TrackCreator.Instance.bike = _player.transform;
-                TrainsCreator.Instance._player = _player.transform;
+                TrackCreator.Instance.bike = _player;
+                TrainsCreator.Instance._player = _player;
             }
             else
             {
-                TrainsCreator.Instance._player = _oppPlayer.transform;
+                TrainsCreator.Instance._player = _oppPlayer;
             }
         }
     }

@@ -78,8 +78,8 @@ public class TrackCreator : MonoBehaviour
         Debug.Log("init  currentSet" + currentSet + " created?? " + trackLoop);
         // The first section sits at the origin and becomes the track the bike must pass before the
         // next one is placed.
-        _currentTheme[currentSet].A.transform.position = Vector3.zero;
-        currentTrack = _currentTheme[currentSet].A.transform;
+        _currentTheme[currentSet].A.position = Vector3.zero;
+        currentTrack = _currentTheme[currentSet].A;
     }
 
     /// <summary>
@@ -136,7 +136,7 @@ public class TrackCreator : MonoBehaviour
     {
         // Fires once per section: the next section is placed ahead, and currentTrack then moves
         // past the bike again.
-        if (bike.transform.position.z > currentTrack.position.z)
+        if (bike.position.z > currentTrack.position.z)
         {
             // Hill sets become eligible only after two loops, so the opening stretch is flat.
             currentSet = (trackLoop > 2 ? UnityEngine.Random.Range(0, _currentTheme.Length) : UnityEngine.Random.Range(0, _currentTheme.Length - 2));
@@ -233,13 +233,13 @@ public class TrackCreator : MonoBehaviour
             {
                 // Each section is placed 336 units further along; at trackLoop 3 it sits at z =
                 // 1008.
-                _currentTheme[currentSet].A.transform.position = (Vector3.forward) * (trackLength2 * (trackLoop));
-                currentTrack = _currentTheme[currentSet].A.transform;
+                _currentTheme[currentSet].A.position = Vector3.forward * (trackLength2 * trackLoop);
+                currentTrack = _currentTheme[currentSet].A;
             }
             else
             {
-                _currentTheme[currentSet].B.transform.position = (Vector3.forward) * (trackLength2 * (trackLoop));
-                currentTrack = _currentTheme[currentSet].B.transform;
+                _currentTheme[currentSet].B.position = Vector3.forward * (trackLength2 * trackLoop);
+                currentTrack = _currentTheme[currentSet].B;
             }
             trackLoop++;
             _index++;
